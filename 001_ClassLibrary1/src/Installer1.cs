@@ -24,7 +24,7 @@ namespace ClassLibrary1
         [DllImport("user32.dll", EntryPoint = "SetForegroundWindow", SetLastError = true)]
         private static extern void SetForegroundWindow(IntPtr hwnd);
 
-        private const int WM_COPYDATA = 0x6A;
+        private const int WM_COPYDATA = 0x4A;
         private System.ComponentModel.IContainer components = null;
 
         public Installer1()

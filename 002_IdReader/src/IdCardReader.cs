@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Runtime.InteropServices;
 using System.IO;
 using System.Security.Cryptography;
@@ -350,6 +351,7 @@ namespace IdReader
                     cardInfo.certiNumber = Marshal.PtrToStringAnsi(aGetIDCode());
                     cardInfo.gender = Marshal.PtrToStringAnsi(aGetSex());
                     cardInfo.Sex = cardInfo.gender.Equals("男") ? "1" : "0";
+                    cardInfo.nation = Marshal.PtrToStringAnsi(aGetNationl());
                     cardInfo.birthday = Marshal.PtrToStringAnsi(aGetBirthday());
                     cardInfo.Police = Marshal.PtrToStringAnsi(aGetDepartment());
                     cardInfo.address = Marshal.PtrToStringAnsi(aGetAddress());
@@ -781,11 +783,11 @@ namespace IdReader
                 Sunriseapi.CRMAuReadCard aCRMAuReadCard = (Sunriseapi.CRMAuReadCard)objDllInvoke.Invoke("CRMAuReadCard", typeof(Sunriseapi.CRMAuReadCard));
                 byte[] act = new byte[49999];
                 string methodCode = "1061";
-                string appId = "YOUR_APP_ID";//生产环境
+                string appId = ConfigurationManager.AppSettings["appId"];//生产环境
                 DateTime dt = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));//GMT时区
                 long timestamp = (long)(DateTime.Now - dt).TotalMilliseconds;
                 string times = timestamp.ToString();
-                string key = "YOUR_APP_KEY";
+                string key = ConfigurationManager.AppSettings["appKey"];
                 string reqContent = "{'areaCode':'020','busiSerial':'12345','channelCode':'2001','clientIP':'','deviceModel':'llllllllsdfsdffsdfjka  sdfjfsdfsdfsddddddddddd','deviceSerial':'','osType':'','srcSystem':'CRM','staffCode':'110011','teminalType':'PC'}";
                 string signMsg = SHA1(methodCode + appId + reqContent + key + times);
                 string backmsg = "";
@@ -803,7 +805,7 @@ namespace IdReader
                         if (resultContent["certificate"] != null)
                         {
                             string certxml = resultContent["certificate"].ToString();
-                            string xmldata = Decrypt3Des(certxml, "YOUR_3DES_KEY_HEX", CipherMode.CBC);
+                            string xmldata = Decrypt3Des(certxml, ConfigurationManager.AppSettings["3desKey"], CipherMode.CBC);
                             XmlDocument doc = new XmlDocument();
                             doc.XmlResolver = null;
                             doc.LoadXml(xmldata);
