@@ -124,14 +124,15 @@ static void copy_field(char *dst, int cap, const char *src)
     if (n < cap) dst[n] = 0;
 }
 
-/* the folder this stand-in library lies in */
-static void own_dir(char *buf, size_t cap)
+/* the path of a file beside this stand-in library */
+static void own_file(char *buf, size_t cap, const char *name)
 {
     Dl_info info;
-    char *slash;
-    dladdr((void *)own_dir, &info);
-    snprintf(buf, cap, "%s", info.dli_fname);
-    slash = strrchr(buf, '/');
-    if (slash != NULL) *slash = 0;
-    else snprintf(buf, cap, ".");
+    const char *slash;
+    dladdr((void *)own_file, &info);
+    slash = strrchr(info.dli_fname, '/');
+    if (slash != NULL)
+        snprintf(buf, cap, "%.*s/%s", (int)(slash - info.dli_fname), info.dli_fname, name);
+    else
+        snprintf(buf, cap, "%s", name);
 }

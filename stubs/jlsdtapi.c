@@ -38,8 +38,7 @@ int ReadBaseInfos(char *name, char *sex, char *nation, char *born, char *code, c
     copy_field(agency, 31, card_get("office"));
     copy_field(start, 9, card_get("from"));
     copy_field(end, 9, card_get("to"));
-    own_dir(path, sizeof path);
-    strncat(path, "/photo.bmp", sizeof path - strlen(path) - 1);
+    own_file(path, sizeof path, "photo.bmp");
     card_write_photo(path);
     return 1;
 }

@@ -43,8 +43,7 @@ int CRMAuReadCard(char *appId, char *timestamp, char *nonce, char *businessExt, 
 
     if (!device_connected("sunrise")) return fail(out, "读卡器未连接");
     if (!card_load()) return fail(out, "未放置身份证");
-    own_dir(path, sizeof path);
-    strncat(path, "/CertReader.ini", sizeof path - strlen(path) - 1);
+    own_file(path, sizeof path, "CertReader.ini");
     f = fopen(path, "rb");
     if (f != NULL)
     {

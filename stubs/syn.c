@@ -14,12 +14,6 @@ struct syn_card_info
 
 static int opened;
 
-static void photo_path(char *buf, size_t cap)
-{
-    own_dir(buf, cap);
-    strncat(buf, "/photo.bmp", cap - strlen(buf) - 1);
-}
-
 int Syn_OpenPort(int port)
 {
     opened = device_connected("syn");
@@ -56,7 +50,7 @@ int Syn_ReadMsg(int port, int ifOpen, struct syn_card_info *info)
     copy_field(info->GrandDept, sizeof info->GrandDept, card_get("office"));
     copy_field(info->UserLifeBegin, sizeof info->UserLifeBegin, card_get("from"));
     copy_field(info->UserLifeEnd, sizeof info->UserLifeEnd, card_get("to"));
-    photo_path(path, sizeof path);
+    own_file(path, sizeof path, "photo.bmp");
     if (card_write_photo(path)) copy_field(info->PhotoFileName, sizeof info->PhotoFileName, path);
     return 0;
 }
@@ -64,6 +58,6 @@ int Syn_ReadMsg(int port, int ifOpen, struct syn_card_info *info)
 int Syn_DelPhotoFile(void)
 {
     char path[4096];
-    photo_path(path, sizeof path);
+    own_file(path, sizeof path, "photo.bmp");
     return remove(path);
 }
