@@ -1,9 +1,8 @@
 /*
  * Stand-in for kernel32.dll's LoadLibrary, GetProcAddress and FreeLibrary (used by DllInvoke),
  * over dlopen, dlsym and dlclose. Mono resolves kernel32.dll imports inside its own process, so
- * this library is loaded there with LD_PRELOAD. Libraries stay mapped (RTLD_NODELETE), as
- * DllInvoke frees a handle twice (freeLib and its finalizer). A bare file name is looked for in
- * the current folder first, as Windows does.
+ * this library is loaded there with LD_PRELOAD. A bare file name is looked for in the current
+ * folder first, as Windows does.
  */
 #include <dlfcn.h>
 #include <stddef.h>
@@ -17,9 +16,9 @@ void *LoadLibrary(const char *path)
     if (strchr(path, '/') == NULL)
     {
         snprintf(local, sizeof local, "./%s", path);
-        lib = dlopen(local, RTLD_NOW | RTLD_NODELETE);
+        lib = dlopen(local, RTLD_NOW);
     }
-    return lib != NULL ? lib : dlopen(path, RTLD_NOW | RTLD_NODELETE);
+    return lib != NULL ? lib : dlopen(path, RTLD_NOW);
 }
 
 void *GetProcAddress(void *lib, const char *name)

@@ -25,6 +25,7 @@ namespace IdReader
         public void freeLib()
         {
             FreeLibrary(hLib);
+            GC.SuppressFinalize(this);
         }
         //析构函数
         ~DllInvoke()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Newtonsoft.Json;
 
 namespace IdReader
 {
@@ -46,9 +47,8 @@ namespace IdReader
                 sb.Append("\"");
                 sb.Append(pi.Name);
                 sb.Append("\":");
-                sb.Append("\"");
-                sb.Append(pi.GetValue(this, null));
-                sb.Append("\",");
+                sb.Append(JsonConvert.ToString(pi.GetValue(this, null) ?? ""));
+                sb.Append(",");
             }
             sb.Remove(sb.Length - 1, 1);
             sb.Append("}");

@@ -25,11 +25,17 @@ namespace IdReader
             for (int localport = 1001; localport <= 1004; localport++)
             {
                 //TermbApi
-                int status = TermbApi.InitComm(localport);
-                if (status == 1)
+                try
                 {
-                    TermbApi.CloseComm();
-                    return $"Termb Api检测设备成功！设备位于串口：{localport}上";
+                    int status = TermbApi.InitComm(localport);
+                    if (status == 1)
+                    {
+                        TermbApi.CloseComm();
+                        return $"Termb Api检测设备成功！设备位于串口：{localport}上";
+                    }
+                }
+                catch (Exception)
+                {
                 }
                 try
                 {
@@ -274,14 +280,16 @@ namespace IdReader
 
                             try
                             {
-                                FileStream picStream = new FileStream(imgpath, FileMode.Open);
-                                long picLength = picStream.Length;
-                                if (picLength > 0)
+                                using (FileStream picStream = new FileStream(imgpath, FileMode.Open))
                                 {
-                                    byte[] data = new byte[picLength];
-                                    picStream.Read(data, 0, data.Length);
-                                    cardInfo.photo = Convert.ToBase64String(data);
-                                    picStream.Close();
+                                    long picLength = picStream.Length;
+                                    if (picLength > 0)
+                                    {
+                                        byte[] data = new byte[picLength];
+                                        picStream.Read(data, 0, data.Length);
+                                        cardInfo.photo = Convert.ToBase64String(data);
+                                        picStream.Close();
+                                    }
                                 }
                             }
                             catch (Exception e)
@@ -305,6 +313,7 @@ namespace IdReader
                 {
                     backmsg = $"银安科技API：打开串口{port}失败！";
                 }
+                objDllInvoke.freeLib();
             }
             catch (Exception ex)
             {
@@ -379,11 +388,13 @@ namespace IdReader
         {
             Dictionary<string, object> rtn = new Dictionary<string, object>();
             string backmsg = "";
+            DllInvoke objDllInvoke = null;
+            TermbApi.CloseCommI aCloseComm = null;
             try
             {
-                DllInvoke objDllInvoke = new DllInvoke("termb/termb.dll");
+                objDllInvoke = new DllInvoke("termb/termb.dll");
                 TermbApi.InitCommI aInitCommI = (TermbApi.InitCommI)objDllInvoke.Invoke("InitComm", typeof(TermbApi.InitCommI));
-                TermbApi.CloseCommI aCloseComm = (TermbApi.CloseCommI)objDllInvoke.Invoke("CloseComm", typeof(TermbApi.CloseCommI));
+                aCloseComm = (TermbApi.CloseCommI)objDllInvoke.Invoke("CloseComm", typeof(TermbApi.CloseCommI));
                 TermbApi.AuthenticateI aAuthenticate = (TermbApi.AuthenticateI)objDllInvoke.Invoke("Authenticate", typeof(TermbApi.AuthenticateI));
                 TermbApi.Read_ContentI aRead_Content = (TermbApi.Read_ContentI)objDllInvoke.Invoke("Read_Content", typeof(TermbApi.Read_ContentI));
                 TermbApi.GetPeopleNameI aGetPeopleName = (TermbApi.GetPeopleNameI)objDllInvoke.Invoke("GetPeopleName", typeof(TermbApi.GetPeopleNameI));
@@ -486,12 +497,15 @@ namespace IdReader
                     backmsg = "TermbApi：打开端口：" + port + "失败！";
                 }
                 System.Threading.Thread.Sleep(500);
-                aCloseComm();
-                objDllInvoke.freeLib();
             }
             catch (Exception ex)
             {
                 backmsg = $"TermbAPI:DLL初始化失败，可能是不兼容的设备";
+            }
+            finally
+            {
+                if (aCloseComm != null) aCloseComm();
+                if (objDllInvoke != null) objDllInvoke.freeLib();
             }
             if (backmsg != "") rtn["error_msg"] = backmsg;
             return rtn;
@@ -510,77 +524,90 @@ namespace IdReader
         {
             Dictionary<string, object> rtn = new Dictionary<string, object>();
             string backmsg = "";
-            DllInvoke objDllInvoke = new DllInvoke("jlsdtapi/sdtapi.dll");
-            JlSdtApi.InitComm aInitComm = (JlSdtApi.InitComm)objDllInvoke.Invoke("InitComm", typeof(JlSdtApi.InitComm));
-            JlSdtApi.CloseComm aCloseComm = (JlSdtApi.CloseComm)objDllInvoke.Invoke("CloseComm", typeof(JlSdtApi.CloseComm));
-            JlSdtApi.Authenticate aAuthenticate = (JlSdtApi.Authenticate)objDllInvoke.Invoke("Authenticate", typeof(JlSdtApi.Authenticate));
-            JlSdtApi.ReadBaseInfos aReadBaseInfo = (JlSdtApi.ReadBaseInfos)objDllInvoke.Invoke("ReadBaseInfos", typeof(JlSdtApi.ReadBaseInfos));
-            int iOpenResult = aInitComm(localport);
-            System.Threading.Thread.Sleep(300);
-            if (iOpenResult == 1)
+            DllInvoke objDllInvoke = null;
+            JlSdtApi.CloseComm aCloseComm = null;
+            try
             {
-                int authresult = aAuthenticate();
-                bool istrue = (authresult == 1 ? true : true);//根据官方DEMO添加
-                if (istrue)
+                objDllInvoke = new DllInvoke("jlsdtapi/sdtapi.dll");
+                JlSdtApi.InitComm aInitComm = (JlSdtApi.InitComm)objDllInvoke.Invoke("InitComm", typeof(JlSdtApi.InitComm));
+                aCloseComm = (JlSdtApi.CloseComm)objDllInvoke.Invoke("CloseComm", typeof(JlSdtApi.CloseComm));
+                JlSdtApi.Authenticate aAuthenticate = (JlSdtApi.Authenticate)objDllInvoke.Invoke("Authenticate", typeof(JlSdtApi.Authenticate));
+                JlSdtApi.ReadBaseInfos aReadBaseInfo = (JlSdtApi.ReadBaseInfos)objDllInvoke.Invoke("ReadBaseInfos", typeof(JlSdtApi.ReadBaseInfos));
+                int iOpenResult = aInitComm(localport);
+                System.Threading.Thread.Sleep(300);
+                if (iOpenResult == 1)
                 {
-                    byte[] name = new byte[30 + 1];
-                    byte[] sex = new byte[2 + 1];
-                    byte[] nation = new byte[3 + 7];
-                    byte[] born = new byte[8 + 1];
-                    byte[] IDCardNo = new byte[9 + 9 + 1];
-                    byte[] address = new byte[35 + 35 + 1];
-                    byte[] grantDept = new byte[30 + 1];
-                    byte[] UserLifeBegin = new byte[8 + 1];
-                    byte[] UserLifeEnd = new byte[8 + 1];
-                    byte[] WLTFilePath = Encoding.Default.GetBytes("C:/");
-                    if (File.Exists("photo.bmp")) File.Delete("photo.bmp");
-                    int status = aReadBaseInfo(name, sex, nation, born, IDCardNo, address, grantDept, UserLifeBegin, UserLifeEnd);
-                    if (status > 0)
+                    int authresult = aAuthenticate();
+                    bool istrue = (authresult == 1 ? true : true);//根据官方DEMO添加
+                    if (istrue)
                     {
-                        IdCardInfo cardInfo = new IdCardInfo();
-                        cardInfo.address = Encoding.Default.GetString(address).Replace("\0", "").Trim();
-                        cardInfo.Name = cardInfo.custName = Encoding.Default.GetString(name).Replace("\0", "").Trim();
-                        cardInfo.certiNumber = Encoding.Default.GetString(IDCardNo).Replace("\0", "").Trim();
-                        cardInfo.gender = Encoding.Default.GetString(sex).Replace("\0", "").Trim();
-                        cardInfo.Sex = cardInfo.gender.Equals("男") ? "1" : "0";
-                        cardInfo.nation = Encoding.Default.GetString(nation).Replace("\0", "").Trim();
-                        cardInfo.Police = Encoding.Default.GetString(grantDept).Replace("\0", "").Trim();
-                        cardInfo.born = cardInfo.birthday = Encoding.Default.GetString(born).Replace("\0", "").Trim(); ;
-                        cardInfo.ActivityFrom = Encoding.Default.GetString(UserLifeBegin).Replace("\0", "").Trim();
-                        cardInfo.ActivityLTo = Encoding.Default.GetString(UserLifeEnd).Replace("\0", "").Trim();
-                        try
+                        byte[] name = new byte[30 + 1];
+                        byte[] sex = new byte[2 + 1];
+                        byte[] nation = new byte[3 + 7];
+                        byte[] born = new byte[8 + 1];
+                        byte[] IDCardNo = new byte[9 + 9 + 1];
+                        byte[] address = new byte[35 + 35 + 1];
+                        byte[] grantDept = new byte[30 + 1];
+                        byte[] UserLifeBegin = new byte[8 + 1];
+                        byte[] UserLifeEnd = new byte[8 + 1];
+                        byte[] WLTFilePath = Encoding.Default.GetBytes("C:/");
+                        if (File.Exists("photo.bmp")) File.Delete("photo.bmp");
+                        int status = aReadBaseInfo(name, sex, nation, born, IDCardNo, address, grantDept, UserLifeBegin, UserLifeEnd);
+                        if (status > 0)
                         {
-                            FileStream picStream = new FileStream(@"jlsdtapi/photo.bmp", FileMode.Open);
-                            long picLength = picStream.Length;
-                            if (picLength > 0)
+                            IdCardInfo cardInfo = new IdCardInfo();
+                            cardInfo.address = Encoding.Default.GetString(address).Replace("\0", "").Trim();
+                            cardInfo.Name = cardInfo.custName = Encoding.Default.GetString(name).Replace("\0", "").Trim();
+                            cardInfo.certiNumber = Encoding.Default.GetString(IDCardNo).Replace("\0", "").Trim();
+                            cardInfo.gender = Encoding.Default.GetString(sex).Replace("\0", "").Trim();
+                            cardInfo.Sex = cardInfo.gender.Equals("男") ? "1" : "0";
+                            cardInfo.nation = Encoding.Default.GetString(nation).Replace("\0", "").Trim();
+                            cardInfo.Police = Encoding.Default.GetString(grantDept).Replace("\0", "").Trim();
+                            cardInfo.born = cardInfo.birthday = Encoding.Default.GetString(born).Replace("\0", "").Trim(); ;
+                            cardInfo.ActivityFrom = Encoding.Default.GetString(UserLifeBegin).Replace("\0", "").Trim();
+                            cardInfo.ActivityLTo = Encoding.Default.GetString(UserLifeEnd).Replace("\0", "").Trim();
+                            try
                             {
-                                byte[] data = new byte[picLength];
-                                picStream.Read(data, 0, data.Length);
-                                cardInfo.photo = Convert.ToBase64String(data);
-                                picStream.Close();
+                                using (FileStream picStream = new FileStream(@"jlsdtapi/photo.bmp", FileMode.Open))
+                                {
+                                    long picLength = picStream.Length;
+                                    if (picLength > 0)
+                                    {
+                                        byte[] data = new byte[picLength];
+                                        picStream.Read(data, 0, data.Length);
+                                        cardInfo.photo = Convert.ToBase64String(data);
+                                        picStream.Close();
+                                    }
+                                }
                             }
+                            catch (Exception e) { backmsg = "JlSdtApi：读取图像失败！请检查通信工具所在目录是否有写入权限！"; }
+                            rtn["card_info"] = cardInfo;
                         }
-                        catch (Exception e) { backmsg = "JlSdtApi：读取图像失败！请检查通信工具所在目录是否有写入权限！"; }
-                        rtn["card_info"] = cardInfo;
+                        else
+                        {
+                            backmsg = "JlSdtApi：串口打开并且通过验证，但读卡过程失败，请确认是否有放置身份证后重试";
+                        }
+
                     }
                     else
                     {
-                        backmsg = "JlSdtApi：串口打开并且通过验证，但读卡过程失败，请确认是否有放置身份证后重试";
+                        backmsg = "JlSdtApi：串口打开但无法通过验证，请确认是否有放置身份证后重试";
                     }
-
                 }
                 else
                 {
-                    backmsg = "JlSdtApi：串口打开但无法通过验证，请确认是否有放置身份证后重试";
+                    backmsg = $"JlSdtApi：开启串口{localport}失败，设备可能未连接或缺失驱动！";
                 }
             }
-            else
+            catch (Exception ex)
             {
-                backmsg = $"JlSdtApi：开启串口{localport}失败，设备可能未连接或缺失驱动！";
+                backmsg = "JlSdtApi：DLL加载失败！";
             }
-
-            aCloseComm();
-            objDllInvoke.freeLib();
+            finally
+            {
+                if (aCloseComm != null) aCloseComm();
+                if (objDllInvoke != null) objDllInvoke.freeLib();
+            }
             if (backmsg != "") rtn["error_msg"] = backmsg;
             return rtn;
         }
@@ -704,12 +731,14 @@ namespace IdReader
                                 try
                                 {
                                     string photoname = new string(IdCardData.PhotoFileName).Replace("\0", "").Trim();
-                                    FileStream picStream = new FileStream(photoname, FileMode.Open);
-                                    long picLength = picStream.Length;
-                                    byte[] data = new byte[(int)picLength];
-                                    picStream.Read(data, 0, data.Length);
-                                    cardInfo.photo = Convert.ToBase64String(data);
-                                    picStream.Close();
+                                    using (FileStream picStream = new FileStream(photoname, FileMode.Open))
+                                    {
+                                        long picLength = picStream.Length;
+                                        byte[] data = new byte[(int)picLength];
+                                        picStream.Read(data, 0, data.Length);
+                                        cardInfo.photo = Convert.ToBase64String(data);
+                                        picStream.Close();
+                                    }
                                 }
                                 catch (Exception e)
                                 {

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using Newtonsoft.Json;
 
 namespace IdReader
 {
@@ -43,7 +45,15 @@ namespace IdReader
             Console.WriteLine("最小空闲线程数：{0}", min);
             while (true)
             {
-                TaskProc(httpListener.GetContext());
+                HttpListenerContext ctx = httpListener.GetContext();
+                try
+                {
+                    TaskProc(ctx);
+                }
+                catch (Exception)
+                {
+                    ctx.Response.Abort();
+                }
             }
         }
 
@@ -77,9 +87,7 @@ namespace IdReader
                     sb.Append("\":");
                     if (!key.Equals("card_info"))
                     {
-                        sb.Append("\"");
-                        sb.Append(rps[key].ToString().Replace("\r\n", ""));
-                        sb.Append("\"");
+                        sb.Append(JsonConvert.ToString(rps[key].ToString().Replace("\r\n", "")));
                     }
                     else
                     {
@@ -92,7 +100,7 @@ namespace IdReader
                 result = sb.ToString();
             }
             ctx.Response.AddHeader("content-type", "application/json;charset=UTF-8");
-            ctx.Response.AddHeader("Access-Control-Allow-Origin", "*");
+            ctx.Response.AddHeader("Access-Control-Allow-Origin", ConfigurationManager.AppSettings["allowOrigin"]);
             ctx.Response.AddHeader("Access-Control-Allow-Headers", "X-CSRF-Token");
             using (var writer = new StreamWriter(ctx.Response.OutputStream, Encoding.UTF8))
             {

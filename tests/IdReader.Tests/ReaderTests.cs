@@ -23,6 +23,22 @@ namespace IdReader.Tests
             }
         }
 
+        [Fact]
+        public void MissingReaderLibraryLeavesTheLaterReadersTrying()
+        {
+            string library = Path.Combine(Tool.Build, "jlsdtapi/sdtapi.dll");
+            File.Move(library, library + ".away");
+            try
+            {
+                using (new Tool("sunrise"))
+                    Tool.AssertCard(Tool.Get("getIDCardInfo")["card_info"]);
+            }
+            finally
+            {
+                File.Move(library + ".away", library);
+            }
+        }
+
         [Theory]
         [InlineData("termb", "TermbApi：设备验证失败或未放置身份证，请重试！")]
         [InlineData("senter", "SenterApi:操作失败：4识别不到身份证")]

@@ -20,6 +20,7 @@ namespace IdReader.Tests
     {
         public static readonly string Build = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../build"));
         public const string Url = "http://127.0.0.1:8765/";
+        public const string Origin = "http://localhost:8080";
         public static readonly byte[] Photo = { 0x42, 0x4D, 1, 2, 3, 250, 0, 7 };
 
         static Tool()
@@ -32,7 +33,8 @@ namespace IdReader.Tests
 
         public Tool(string device, bool card = true, string desKey = null)
         {
-            SetDesKey(desKey ?? File.ReadAllText(Path.Combine(Build, "sunrise/CertReader.ini")).Split(new[] { "key=" }, 2, StringSplitOptions.None)[1].Split('\n')[0].Trim());
+            SetSetting("allowOrigin", Origin);
+            SetSetting("3desKey", desKey ?? File.ReadAllText(Path.Combine(Build, "sunrise/CertReader.ini")).Split(new[] { "key=" }, 2, StringSplitOptions.None)[1].Split('\n')[0].Trim());
             var start = new ProcessStartInfo("mono", "IdReaderShield.exe")
             {
                 WorkingDirectory = Build,
@@ -89,10 +91,10 @@ namespace IdReader.Tests
             Assert.Equal(Convert.ToBase64String(Photo), (string)card["photo"]);
         }
 
-        public static void SetDesKey(string key)
+        public static void SetSetting(string key, string value)
         {
             string config = Path.Combine(Build, "IdReaderShield.exe.config");
-            File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "(key=\"3desKey\" value=\")[^\"]*", "${1}" + key));
+            File.WriteAllText(config, Regex.Replace(File.ReadAllText(config), "(key=\"" + key + "\" value=\")[^\"]*", "${1}" + value));
         }
 
         public static HttpWebResponse Request(string path, int timeout = 60000)
