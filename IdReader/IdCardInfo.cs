@@ -40,7 +40,6 @@ namespace IdReader
         {
             StringBuilder sb = new StringBuilder("{");
             Type type = typeof(IdCardInfo);
-            object obj = Activator.CreateInstance(type);
             System.Reflection.PropertyInfo[] pis = type.GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
             foreach (System.Reflection.PropertyInfo pi in pis)
             {

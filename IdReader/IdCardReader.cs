@@ -151,8 +151,6 @@ namespace IdReader
                 //Senter
                 if (!isTestSenter)
                 {
-                    byte[] actData = new byte[3000];
-
                     int iOpenResult = 1;
                     if (iOpenResult == 1)
                     {
@@ -249,7 +247,6 @@ namespace IdReader
 
                 if (iOpenResult == 0)
                 {
-                    char[] result = new char[10];
                     int authenticate = aAuthenticate();
                     if (authenticate == 0)
                     {
@@ -550,7 +547,6 @@ namespace IdReader
                         byte[] grantDept = new byte[30 + 1];
                         byte[] UserLifeBegin = new byte[8 + 1];
                         byte[] UserLifeEnd = new byte[8 + 1];
-                        byte[] WLTFilePath = Encoding.Default.GetBytes("C:/");
                         if (File.Exists("photo.bmp")) File.Delete("photo.bmp");
                         int status = aReadBaseInfo(name, sex, nation, born, IDCardNo, address, grantDept, UserLifeBegin, UserLifeEnd);
                         if (status > 0)
@@ -563,7 +559,7 @@ namespace IdReader
                             cardInfo.Sex = cardInfo.gender.Equals("男") ? "1" : "0";
                             cardInfo.nation = Encoding.Default.GetString(nation).Replace("\0", "").Trim();
                             cardInfo.Police = Encoding.Default.GetString(grantDept).Replace("\0", "").Trim();
-                            cardInfo.born = cardInfo.birthday = Encoding.Default.GetString(born).Replace("\0", "").Trim(); ;
+                            cardInfo.born = cardInfo.birthday = Encoding.Default.GetString(born).Replace("\0", "").Trim();
                             cardInfo.ActivityFrom = Encoding.Default.GetString(UserLifeBegin).Replace("\0", "").Trim();
                             cardInfo.ActivityLTo = Encoding.Default.GetString(UserLifeEnd).Replace("\0", "").Trim();
                             try
@@ -734,7 +730,7 @@ namespace IdReader
                                     using (FileStream picStream = new FileStream(photoname, FileMode.Open))
                                     {
                                         long picLength = picStream.Length;
-                                        byte[] data = new byte[(int)picLength];
+                                        byte[] data = new byte[picLength];
                                         picStream.Read(data, 0, data.Length);
                                         cardInfo.photo = Convert.ToBase64String(data);
                                         picStream.Close();
@@ -819,8 +815,6 @@ namespace IdReader
                 string key = ConfigurationManager.AppSettings["appKey"];
                 string reqContent = "{'areaCode':'020','busiSerial':'12345','channelCode':'2001','clientIP':'','deviceModel':'llllllllsdfsdffsdfjka  sdfjfsdfsdfsddddddddddd','deviceSerial':'','osType':'','srcSystem':'CRM','staffCode':'110011','teminalType':'PC'}";
                 string signMsg = SHA1(methodCode + appId + reqContent + key + times);
-                string backmsg = "";
-                string result = "";
                 try
                 {
                     int status = aCRMAuReadCard(methodCode.ToCharArray(), times.ToCharArray(), key.ToCharArray(), reqContent.ToCharArray(), signMsg.ToCharArray(), ref act[0]);
@@ -840,7 +834,6 @@ namespace IdReader
                             doc.LoadXml(xmldata);
                             string jsonText = JsonConvert.SerializeXmlNode(doc);
                             Console.WriteLine("info:" + jsonText);
-                            result = jsonText;
                             JObject certData = (JObject)JsonConvert.DeserializeObject(jsonText);
                             if (certData["certificate"] != null)
                             {
@@ -900,7 +893,6 @@ namespace IdReader
         /// <returns></returns>
         public static string Decrypt3Des(string aStrString, string aStrKey, CipherMode mode = CipherMode.CBC, byte[] iv = null)
         {
-            string result = string.Empty;
             try
             {
                 TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
@@ -913,10 +905,8 @@ namespace IdReader
                     DES.IV = iv;
                 }
                 ICryptoTransform DESDecrypt = DES.CreateDecryptor();
-                string result1 = "";
                 byte[] Buffer = Convert.FromBase64String(aStrString);
-                result1 = Encoding.UTF8.GetString(DESDecrypt.TransformFinalBlock(Buffer, 0, Buffer.Length));
-                return result1;
+                return Encoding.UTF8.GetString(DESDecrypt.TransformFinalBlock(Buffer, 0, Buffer.Length));
             }
             catch (Exception) { return string.Empty; }
         }

@@ -57,15 +57,10 @@ namespace IdReader
             }
         }
 
-        private static readonly object locker1 = new object();
-        private static object o = new object();
         private static void TaskProc(HttpListenerContext ctx)
         {
             ctx.Response.StatusCode = 200;
             Console.WriteLine("收到URL:" + ctx.Request.RawUrl);
-            //读取请求内容  
-            Stream net = ctx.Request.InputStream;
-            StreamReader sr = new StreamReader(net, Encoding.UTF8);
             String result = "";
             if (ctx.Request.RawUrl.IndexOf("getIDCardInfo") != -1)
             {
