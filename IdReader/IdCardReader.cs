@@ -436,15 +436,15 @@ namespace IdReader
                             aGetStartDate(aStartDate, 100);
                             byte[] aEndDate = new byte[100];
                             aGetEndDate(aEndDate, 100);
-                            byte[] phtzpwz = new byte[102400];
-                            int phtlenth = aGetPhotoBMP(phtzpwz, 102400);
-                            byte[] pht1 = new byte[phtlenth];
+                            byte[] photoBuffer = new byte[102400];
+                            int photoLength = aGetPhotoBMP(photoBuffer, 102400);
+                            byte[] photo = new byte[photoLength];
 
-                            if (phtlenth > 0)
+                            if (photoLength > 0)
                             {
-                                for (int j = 0; j < phtlenth; j++)
+                                for (int j = 0; j < photoLength; j++)
                                 {
-                                    pht1[j] = phtzpwz[j];
+                                    photo[j] = photoBuffer[j];
 
                                 }
                             }
@@ -454,13 +454,13 @@ namespace IdReader
                                 if (!(Encoding.Default.GetString(aPeopleName).Replace("\0", "").Trim().Equals("")))
                                 {
                                     status = aRead_Content(7);//读取未签证二代证
-                                    phtlenth = aGetPhotoBMP(phtzpwz, 102400);
-                                    pht1 = new byte[phtlenth];
-                                    if (phtlenth != 0)
+                                    photoLength = aGetPhotoBMP(photoBuffer, 102400);
+                                    photo = new byte[photoLength];
+                                    if (photoLength != 0)
                                     {
-                                        for (int j = 0; j < phtlenth; j++)
+                                        for (int j = 0; j < photoLength; j++)
                                         {
-                                            pht1[j] = phtzpwz[j];
+                                            photo[j] = photoBuffer[j];
                                         }
                                     }
                                 }
@@ -475,7 +475,7 @@ namespace IdReader
                             cardInfo.born = cardInfo.birthday = Encoding.Default.GetString(aBirthday).Replace("\0", "").Trim();
                             cardInfo.ActivityFrom = Encoding.Default.GetString(aStartDate).Replace("\0", "").Trim();
                             cardInfo.ActivityLTo = Encoding.Default.GetString(aEndDate).Replace("\0", "").Trim();
-                            cardInfo.photo = Convert.ToBase64String(pht1).TrimEnd((char[])null);
+                            cardInfo.photo = Convert.ToBase64String(photo).TrimEnd((char[])null);
 
                             rtn["card_info"] = cardInfo;
                         }
@@ -619,13 +619,13 @@ namespace IdReader
             {
                 DllInvoke objDllInvoke = new DllInvoke("IDCardReaderSenter.dll");
                 Senterapi.GetIDCardInfoInvoke aGetIDCardInfoInvoke = (Senterapi.GetIDCardInfoInvoke)objDllInvoke.Invoke("GetIDCardInfo", typeof(Senterapi.GetIDCardInfoInvoke));
-                senterIdInfo aenterIdInfo = new senterIdInfo();
-                int cardstat = aGetIDCardInfoInvoke(ref aenterIdInfo);
+                senterIdInfo aSenterIdInfo = new senterIdInfo();
+                int cardstat = aGetIDCardInfoInvoke(ref aSenterIdInfo);
                 if (cardstat == 0)
                 {
                     IdCardInfo aIdCardInfo = new IdCardInfo();
 
-                    string frontstr = Encoding.Unicode.GetString(aenterIdInfo.CertType).Replace("\0", "").Trim();
+                    string frontstr = Encoding.Unicode.GetString(aSenterIdInfo.CertType).Replace("\0", "").Trim();
                     if (frontstr != null && frontstr != "")
                     {
                         if ("I" == frontstr)
@@ -645,18 +645,18 @@ namespace IdReader
                     {
                         aIdCardInfo.certType = "1";
                     }
-                    aIdCardInfo.Name= aIdCardInfo.custName = Encoding.Unicode.GetString(aenterIdInfo.Name).Replace("\0", "").Trim();
-                    aIdCardInfo.address = Encoding.Unicode.GetString(aenterIdInfo.Address).Replace("\0", "").Trim();
-                    aIdCardInfo.certiNumber = Encoding.Unicode.GetString(aenterIdInfo.IDCardNo).Replace("\0", "").Trim();
-                    aIdCardInfo.gender = Encoding.Unicode.GetString(aenterIdInfo.Sex).Replace("\0", "").Trim();
-                    aIdCardInfo.Sex = Encoding.Unicode.GetString(aenterIdInfo.GenderCode).Replace("\0", "").Trim();
-                    aIdCardInfo.nation = Encoding.Unicode.GetString(aenterIdInfo.Nation).Replace("\0", "").Trim();
-                    aIdCardInfo.Police = Encoding.Unicode.GetString(aenterIdInfo.GrantDept).Replace("\0", "").Trim();
-                    aIdCardInfo.born = aIdCardInfo.birthday = Encoding.Unicode.GetString(aenterIdInfo.Birthday).Replace("\0", "").Trim();
-                    aIdCardInfo.ActivityFrom = Encoding.Unicode.GetString(aenterIdInfo.ValidBegin).Replace("\0", "").Trim();
-                    aIdCardInfo.ActivityLTo = Encoding.Unicode.GetString(aenterIdInfo.ValidEnd).Replace("\0", "").Trim();
+                    aIdCardInfo.Name= aIdCardInfo.custName = Encoding.Unicode.GetString(aSenterIdInfo.Name).Replace("\0", "").Trim();
+                    aIdCardInfo.address = Encoding.Unicode.GetString(aSenterIdInfo.Address).Replace("\0", "").Trim();
+                    aIdCardInfo.certiNumber = Encoding.Unicode.GetString(aSenterIdInfo.IDCardNo).Replace("\0", "").Trim();
+                    aIdCardInfo.gender = Encoding.Unicode.GetString(aSenterIdInfo.Sex).Replace("\0", "").Trim();
+                    aIdCardInfo.Sex = Encoding.Unicode.GetString(aSenterIdInfo.GenderCode).Replace("\0", "").Trim();
+                    aIdCardInfo.nation = Encoding.Unicode.GetString(aSenterIdInfo.Nation).Replace("\0", "").Trim();
+                    aIdCardInfo.Police = Encoding.Unicode.GetString(aSenterIdInfo.GrantDept).Replace("\0", "").Trim();
+                    aIdCardInfo.born = aIdCardInfo.birthday = Encoding.Unicode.GetString(aSenterIdInfo.Birthday).Replace("\0", "").Trim();
+                    aIdCardInfo.ActivityFrom = Encoding.Unicode.GetString(aSenterIdInfo.ValidBegin).Replace("\0", "").Trim();
+                    aIdCardInfo.ActivityLTo = Encoding.Unicode.GetString(aSenterIdInfo.ValidEnd).Replace("\0", "").Trim();
 
-                    aIdCardInfo.photo = Encoding.Unicode.GetString(aenterIdInfo.imgBase64).Trim((char)0).Trim();
+                    aIdCardInfo.photo = Encoding.Unicode.GetString(aSenterIdInfo.imgBase64).Trim((char)0).Trim();
                     rtn["card_info"] = aIdCardInfo;
                 }
                 else
@@ -896,7 +896,7 @@ namespace IdReader
             try
             {
                 TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
-                DES.Key = strToToHexByte(aStrKey);
+                DES.Key = strToHexByte(aStrKey);
                 DES.Mode = mode;
                 DES.Padding = PaddingMode.None;
                 if (mode == CipherMode.CBC)
@@ -910,7 +910,7 @@ namespace IdReader
             }
             catch (Exception) { return string.Empty; }
         }
-        private static byte[] strToToHexByte(string hexString)
+        private static byte[] strToHexByte(string hexString)
         {
             hexString = hexString.Replace(" ", "");
             if ((hexString.Length % 2) != 0)
